@@ -16,7 +16,7 @@ namespace CTI.App
         {
             var plugins = new List<ISolveviaCtiPlugin>
             {
-                new PulseClientPlugin(configuration.Get<string>("PulseApiUrl"), configuration.Get<string>("PulseCredentials"))
+                new PulseClientPlugin(configuration.Get<string>("PulseApiUrl"), configuration.Get<string>("PulseCredentials"), configuration.Get<string>("PulseWebSocketUrl"))
             };
 
             if (configuration.Get<bool>("ToastNotificationEnabled"))

@@ -22,6 +22,7 @@ namespace CTI.Plugins.PulseClient
         private IApiClientInit _apiClientInit;
         private readonly string _pulseApiUrl;
         private readonly string _pulseCredentialHash;
+        private readonly string _pulseWebSocketUrl;
         private readonly CancellationTokenSource _cancellationTokenSource = new CancellationTokenSource();
         private BlackholeIncomingCallDispatcher _dispatcher;
         
@@ -30,10 +31,12 @@ namespace CTI.Plugins.PulseClient
         /// </summary>
         /// <param name="pulseApiUrl">The base URI to the PulseAPI</param>
         /// <param name="pulseCredentialHash"></param>
-        public PulseClientPlugin(string pulseApiUrl, string pulseCredentialHash)
+        /// <param name="pulseWebSocketUrl">The address of the event socket</param>
+        public PulseClientPlugin(string pulseApiUrl, string pulseCredentialHash, string pulseWebSocketUrl)
         {
             _pulseApiUrl = pulseApiUrl;
             _pulseCredentialHash = pulseCredentialHash;
+            _pulseWebSocketUrl = pulseWebSocketUrl;
         }
 
         /// <summary>
@@ -74,7 +77,7 @@ namespace CTI.Plugins.PulseClient
             // repeats all the HTTP requests.
             GlobalVar.pulseClientConfiguration = _apiClient.GetClientConfiguration();
 
-            var factory = new BlackholeIncomingCallDispatcherFactory();
+            var factory = new BlackholeIncomingCallDispatcherFactory(_pulseWebSocketUrl);
             _dispatcher = factory.CreateDispatcher(_apiClient.GetClientConfiguration());
 
             return;
@@ -82,12 +85,12 @@ namespace CTI.Plugins.PulseClient
 
         static void OnTimedEvent(Object source, ElapsedEventArgs e)
         {
-            // Builds a new client from GlobalVar each time. Because the refreshed token is
-            // discarded, the login token from Boot is reused on every tick.
+            // Builds a new client from GlobalVar each time and keeps the refreshed token there, so
+            // the next tick and the event socket use it.
             var _apiClient = new HttpApiClient(GlobalVar.pulseApiUrl, GlobalVar.pulseClientToken.auth_token);
             try
             {
-                _apiClient.RefreshPulseToken();
+                GlobalVar.pulseClientToken = _apiClient.RefreshPulseToken();
             }
             catch (InvalidCredentialsException e2)
             {

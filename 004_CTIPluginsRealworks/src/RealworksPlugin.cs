@@ -21,7 +21,7 @@ namespace CTI.Plugins.Realworks
         public RealworksPlugin(IConfigurationStore configurationStore)
         {
             _configurationStore = configurationStore;
-            _realworksUrl = "https://crm.realworks.nl/webservices/rest/ippbx/signaleergesprek";
+            _realworksUrl = configurationStore.Get<string>("RealworksUrl");
             _ownerId = configurationStore.Get<string>("RealworksOwnerId");
             _serverId = configurationStore.Get<string>("RealworksServerId");
             _authKey = configurationStore.Get<string>("RealworksAuthkey");

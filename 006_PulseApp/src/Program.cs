@@ -89,13 +89,14 @@ namespace Pulse.App
             {
                 // It's important that we set the Response (can also be null if desired).
                 arguments.Response = "I've got: " + arguments.Request;
-                string[] array = (arguments.Request ?? string.Empty).Split(':');
-                if (array.Length >= 3)
+                // The part after "dial:" or "config:" is the argument a second instance was given.
+                string[] array = (arguments.Request ?? string.Empty).Split(new[] { ':' }, 2);
+                if (array.Length >= 2)
                 {
                     if (array[0] == "dial")
-                        DialPhoneNumber(array[2]);
+                        DialPhoneNumber(array[1]);
                     else if (array[0] == "config")
-                        ConfigureAuth(array[2]);
+                        ConfigureAuth(array[1]);
                 }
                 arguments.Handled = true;
             };
@@ -135,6 +136,12 @@ namespace Pulse.App
             {
                 var cidName = "";
                 var cidNumber = "";
+
+                if (GlobalVar.pulseClientConfiguration == null)
+                {
+                    GlobalVar.pulseClientToken = new HttpApiClientInit(Settings.Default.PulseApiUrl, Settings.Default.PulseCredentials).RequestPulseToken();
+                    new HttpApiClient(Settings.Default.PulseApiUrl, GlobalVar.pulseClientToken.auth_token).GetClientConfiguration();
+                }
 
                 if (Settings.Default.ChooseCidEnabled)
                 {

@@ -7,6 +7,13 @@ namespace CTI.Plugins.PulseClient.IncomingCalls
 {
     public class BlackholeIncomingCallDispatcherFactory
     {
+        private readonly string _webSocketUrl;
+
+        public BlackholeIncomingCallDispatcherFactory(string webSocketUrl)
+        {
+            _webSocketUrl = webSocketUrl;
+        }
+
         /// <summary>
         /// Connects at once; the subscriptions go out only after the socket opens, using the token
         /// and account in GlobalVar at that time.
@@ -14,7 +21,7 @@ namespace CTI.Plugins.PulseClient.IncomingCalls
         public BlackholeIncomingCallDispatcher CreateDispatcher(PulseClientConfiguration clientConfiguration)
         {
             
-            var ws = new WebSocket("wss://api.pbx.example");
+            var ws = new WebSocket(_webSocketUrl);
 
             // Runs on every open, including reconnects, so subscriptions are restored after
             // HandleClose reconnects.

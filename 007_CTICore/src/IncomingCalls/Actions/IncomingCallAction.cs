@@ -1,0 +1,10 @@
+namespace CTI.Core.IncomingCalls.Actions
+{
+    public enum IncomingCallAction
+    {
+        OpenContact,
+        OpenActivity,
+        CreateAccount,
+        CreateContact
+    }
+}

@@ -1,0 +1,7 @@
+namespace CTI.Core.OutgoingCalls
+{
+    public interface IDialer
+    {
+        void DialNumber(string phoneNumber);
+    }
+}

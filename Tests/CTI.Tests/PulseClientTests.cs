@@ -1,0 +1,121 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using CTI.Core;
+using CTI.Plugins.PulseClient;
+using CTI.Plugins.PulseClient.Configuration;
+using CTI.Plugins.PulseClient.IncomingCalls;
+using Newtonsoft.Json;
+using Xunit;
+
+namespace CTI.Tests
+{
+    [Collection("StandIn")]
+    public class PulseClientTests
+    {
+        private readonly StandInFixture _standIn;
+
+        public PulseClientTests(StandInFixture standIn)
+        {
+            _standIn = standIn;
+        }
+
+        private PulseClientConfiguration SignIn()
+        {
+            GlobalVar.pulseClientToken = new HttpApiClientInit(_standIn.ApiUrl, StandInFixture.Credentials).RequestPulseToken();
+            GlobalVar.pulseApiUrl = _standIn.ApiUrl;
+            return new HttpApiClient(_standIn.ApiUrl, GlobalVar.pulseClientToken.auth_token).GetClientConfiguration();
+        }
+
+        [Fact]
+        public void CredentialsNeedAnAccountAfterTheAt()
+        {
+            Assert.Throws<InvalidCredentialsException>(() => new HttpApiClientInit(_standIn.ApiUrl, null));
+            Assert.Throws<InvalidCredentialsException>(() => new HttpApiClientInit(_standIn.ApiUrl, ""));
+            Assert.Throws<InvalidCredentialsException>(() => new HttpApiClientInit(_standIn.ApiUrl, "beebbbe28f11011dc00720e5991c1e6c"));
+            var unknown = new HttpApiClientInit(_standIn.ApiUrl, "00000000000000000000000000000000@demo");
+            Assert.Throws<InvalidCredentialsException>(() => unknown.RequestPulseToken());
+        }
+
+        [Fact]
+        public void ConverterPicksTheMessageTypeAndRefusesAnUnknownEvent()
+        {
+            var reply = JsonConvert.DeserializeObject<BlackholeMessage>("{\"action\":\"reply\",\"status\":\"success\",\"data\":{\"subscribed\":[\"call.CHANNEL_CREATE.*\"]}}");
+            var created = JsonConvert.DeserializeObject<BlackholeMessage>("{\"action\":\"event\",\"name\":\"CHANNEL_CREATE\",\"data\":{\"caller_id_number\":\"0201234567\"}}");
+            var destroyed = JsonConvert.DeserializeObject<BlackholeMessage>("{\"action\":\"event\",\"name\":\"CHANNEL_DESTROY\",\"data\":{}}");
+
+            Assert.Equal("call.CHANNEL_CREATE.*", Assert.IsType<Reply>(reply).data.subscribed.Single());
+            Assert.Equal("0201234567", Assert.IsType<ChannelCreateEvent>(created).data.caller_id_number);
+            Assert.IsType<ChannelDestroyEvent>(destroyed);
+            Assert.ThrowsAny<Exception>(() => JsonConvert.DeserializeObject<BlackholeMessage>("{\"action\":\"event\",\"name\":\"CHANNEL_BRIDGE\",\"data\":{}}"));
+        }
+
+        [Fact]
+        public void SignInLoadsTheCallerIdGroups()
+        {
+            var configuration = SignIn();
+
+            Assert.Equal("acc0000000000000000000000000001", configuration.AccountId);
+            Assert.Equal("201", configuration.PulseUser.data.presence_id);
+            Assert.Equal(new[] { "100 Jan de Vries +31201234501", "101 Demo BV +31201234500", "200 Verkoop +31201234502", "300 Support +31201234503" },
+                configuration.Groups.Select(g => $"{g.Id} {g.Name} {g.Number}"));
+        }
+
+        [Fact]
+        public void UnknownTokenIsAnInvalidToken()
+        {
+            SignIn();
+            Assert.Throws<InvalidTokenException>(() => new HttpApiClient(_standIn.ApiUrl, "unknown").GetClientConfiguration());
+        }
+
+        [Fact]
+        public void TimerKeepsTheRefreshedToken()
+        {
+            SignIn();
+            var first = GlobalVar.pulseClientToken.auth_token;
+
+            typeof(PulseClientPlugin).GetMethod("OnTimedEvent", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { null, null });
+
+            Assert.NotEqual(first, GlobalVar.pulseClientToken.auth_token);
+            Assert.Equal("acc0000000000000000000000000001", GlobalVar.pulseClientToken.data.account_id);
+        }
+
+        [Fact]
+        public void RungCallReachesTheNotifiersOnceForTheUsersExtension()
+        {
+            var recorder = new CoreTests.FakePlugin();
+            var client = new SolveviaCtiClient(new ISolveviaCtiPlugin[] { new PulseClientPlugin(_standIn.ApiUrl, StandInFixture.Credentials, _standIn.WebSocketUrl), recorder });
+            try
+            {
+                client.Start();
+                Assert.True(_standIn.Received("subscribe call.CHANNEL_DESTROY.*"));
+                var callId = Guid.NewGuid();
+
+                _standIn.Get("/ring?number=0207654321&extension=202");
+                _standIn.Get($"/ring?number=0201234567&extension=201&call_id={callId}");
+                _standIn.Get($"/ring?number=0201234567&extension=201&call_id={callId}");
+
+                Assert.True(StandInFixture.WaitFor(() => recorder.Notifier.Calls.Count > 0));
+                System.Threading.Thread.Sleep(1000);
+                var call = Assert.Single(recorder.Notifier.Calls);
+                Assert.Equal(callId, call.Id);
+                Assert.Equal("0201234567", call.PhoneNumber);
+            }
+            finally
+            {
+                client.Dispose();
+            }
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task DialReachesQuickcallWithTheChosenCallerId()
+        {
+            SignIn();
+            var group = GlobalVar.pulseClientConfiguration.Groups.Single(g => g.Id == "200");
+
+            await new HttpApiClient(_standIn.ApiUrl, GlobalVar.pulseClientToken.auth_token).DoDialNumber("tel:020-123 45 67", group.Name, group.Number);
+
+            Assert.True(_standIn.Received("quickcall 0201234567 from 201 as Verkoop (+31201234502)"));
+        }
+    }
+}
