@@ -100,11 +100,21 @@ namespace CTI.Tests
                 var call = Assert.Single(recorder.Notifier.Calls);
                 Assert.Equal(callId, call.Id);
                 Assert.Equal("0201234567", call.PhoneNumber);
+
+                // An unexpected close is followed by a reconnect with the subscriptions.
+                _standIn.Get("/drop");
+                Assert.True(StandInFixture.WaitFor(() => _standIn.StandIn.Received.Count(r => r.StartsWith("subscribe call.CHANNEL_DESTROY")) == 2));
+                _standIn.Get("/ring?number=0201234567&extension=201");
+                Assert.True(StandInFixture.WaitFor(() => recorder.Notifier.Calls.Count == 2));
             }
             finally
             {
                 client.Dispose();
             }
+
+            // A disposed client stays closed: no reconnect after HandleClose's five seconds.
+            System.Threading.Thread.Sleep(6000);
+            Assert.Contains("\"sockets\":0", _standIn.Get("/ring?number=0201234567&extension=201"));
         }
 
         [Fact]

@@ -17,7 +17,7 @@ namespace DesktopToast.Proxy
         {
             var request = new JavaScriptSerializer().Deserialize<System.Collections.Generic.Dictionary<string, string>>(Console.In.ReadToEnd());
             var toast = XDocument.Parse((string)request["toastXml"]);
-            var text = string.Join(" | ", toast.Descendants("text").Select(t => t.Value.Replace("\r\n", " / ")));
+            var text = string.Join(" | ", toast.Descendants("text").Select(t => string.Join(" / ", t.Value.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries))));
             File.AppendAllText(Environment.GetEnvironmentVariable("TOAST_STANDIN_LOG") ?? "toast-standin.log",
                 $"{request["appName"]}: {text}{Environment.NewLine}");
 

@@ -135,6 +135,13 @@ namespace PbxStandIn
             {
                 return Ring(request.QueryString["number"], request.QueryString["extension"], request.QueryString["call_id"] ?? Guid.NewGuid().ToString(), out reply);
             }
+            if (route == "drop")
+            {
+                var sockets = _subscribers.Keys.ToList();
+                sockets.ForEach(s => s.Drop());
+                Log($"dropped {sockets.Count} socket(s)");
+                return 200;
+            }
             if (route == "webservices/rest")
             {
                 // .../ippbx/signaleergesprek/{owner}/{server}/{authkey}/{callid}/{caller}/{internal}/{format}/{confirm}/{timestamp}
@@ -232,6 +239,11 @@ namespace PbxStandIn
             public void Push(string message)
             {
                 Send(message);
+            }
+
+            public void Drop()
+            {
+                Sessions.CloseSession(ID, CloseStatusCode.ServerError, "dropped");
             }
 
             protected override void OnMessage(MessageEventArgs e)

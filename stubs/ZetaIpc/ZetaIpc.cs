@@ -66,9 +66,9 @@ namespace ZetaIpc.Runtime.Server
             using (var reader = new StreamReader(stream, new UTF8Encoding(false)))
             using (var writer = new StreamWriter(stream, new UTF8Encoding(false)))
             {
-                var args = new ReceivedRequestEventArgs(Uri.UnescapeDataString(reader.ReadLine() ?? ""));
+                var args = new ReceivedRequestEventArgs(reader.ReadLine());
                 ReceivedRequest?.Invoke(this, args);
-                writer.WriteLine(Uri.EscapeDataString(args.Response ?? ""));
+                writer.WriteLine(args.Response);
             }
         }
 
@@ -111,8 +111,8 @@ namespace ZetaIpc.Runtime.Client
                 using (var reader = new StreamReader(stream, new UTF8Encoding(false)))
                 using (var writer = new StreamWriter(stream, new UTF8Encoding(false)) { AutoFlush = true })
                 {
-                    writer.WriteLine(Uri.EscapeDataString(request ?? ""));
-                    return Uri.UnescapeDataString(reader.ReadLine() ?? "");
+                    writer.WriteLine(request);
+                    return reader.ReadLine();
                 }
             }
         }

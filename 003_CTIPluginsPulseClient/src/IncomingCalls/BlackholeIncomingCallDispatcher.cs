@@ -38,7 +38,8 @@ namespace CTI.Plugins.PulseClient.IncomingCalls
         {
             try
             {
-                _ws.Close();
+                // A normal close, so HandleClose does not reconnect a disposed dispatcher.
+                _ws.Close(CloseStatusCode.Normal);
             }
             catch
             {
