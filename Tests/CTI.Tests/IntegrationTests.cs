@@ -91,25 +91,16 @@ namespace CTI.Tests
             Environment.CurrentDirectory = _folder;
             Environment.SetEnvironmentVariable("TOAST_STANDIN_PICK", "CreateContact");
             var notifier = new ToastNotificationPlugin().GetIncomingCallNotifiers().Single();
-            var requested = new BlockingCollectionOf<IncomingCallActionEventArgs>();
+            var requested = new System.Collections.Concurrent.BlockingCollection<IncomingCallActionEventArgs>();
             notifier.RequestAction += (sender, e) => requested.Add(e);
 
             _call.AllowedActions = new[] { IncomingCallAction.OpenContact, IncomingCallAction.CreateContact };
             notifier.NotifyOfIncomingCall(_call);
 
-            var args = requested.Take();
+            Assert.True(requested.TryTake(out var args, TimeSpan.FromSeconds(20)));
             Assert.Equal(IncomingCallAction.CreateContact, args.Action);
             Assert.Same(_call, args.IncomingCall);
             Assert.Contains("+31201234567", File.ReadAllText(Path.Combine(_folder, "toast-standin.log")));
-        }
-
-        private class BlockingCollectionOf<T> : System.Collections.Concurrent.BlockingCollection<T>
-        {
-            public new T Take()
-            {
-                Assert.True(TryTake(out var item, TimeSpan.FromSeconds(20)));
-                return item;
-            }
         }
 
         [Fact]

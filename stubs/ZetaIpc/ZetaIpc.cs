@@ -21,7 +21,7 @@ namespace ZetaIpc.Runtime.Server
         public bool Handled { get; set; }
     }
 
-    public class IpcServer : IDisposable
+    public class IpcServer
     {
         private TcpListener _listener;
 
@@ -42,20 +42,10 @@ namespace ZetaIpc.Runtime.Server
 
         private void Listen()
         {
-            try
+            while (true)
             {
-                while (true)
-                {
-                    var client = _listener.AcceptTcpClient();
-                    ThreadPool.QueueUserWorkItem(_ => Serve(client));
-                }
-            }
-            catch (SocketException)
-            {
-                // Stopped.
-            }
-            catch (ObjectDisposedException)
-            {
+                var client = _listener.AcceptTcpClient();
+                ThreadPool.QueueUserWorkItem(_ => Serve(client));
             }
         }
 
@@ -70,16 +60,6 @@ namespace ZetaIpc.Runtime.Server
                 ReceivedRequest?.Invoke(this, args);
                 writer.WriteLine(args.Response);
             }
-        }
-
-        public void Stop()
-        {
-            _listener?.Stop();
-        }
-
-        public void Dispose()
-        {
-            Stop();
         }
     }
 }
