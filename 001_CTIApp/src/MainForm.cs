@@ -23,6 +23,7 @@ namespace CTI.App
         private readonly NotifyIcon _trayIcon;
         private readonly SolveviaCtiClientInitializer _solveviaCtiClientInitializer;
         private SolveviaCtiClient _solveviaCti;
+        private Task _initialization = Task.CompletedTask;
         private static ILog _logger = LogManager.GetLogger(typeof(MainForm));
 
         public MainForm(IConfigurationStore configuration, Icon icon)
@@ -45,7 +46,8 @@ namespace CTI.App
 
         protected void InitializeSolveviaCti()
         {
-            Task.Factory.StartNew(() =>
+            // Each initialization waits for the one before, so only one replaces the client at a time.
+            _initialization = _initialization.ContinueWith(previous =>
             {
                 _solveviaCti?.Dispose();
                 GlobalVar.pulseClientConfiguration = null;

@@ -31,11 +31,11 @@ namespace CTI.Plugins.Drameria
         {
             _lastIncomingCall = incomingCall;
             var phoneNumberUtil = PhoneNumberUtil.GetInstance();
-            var phoneNumber = phoneNumberUtil.Parse(incomingCall.PhoneNumber, "NL");
 
             var phone = "";
             if (_drameriaNumberFormat == 1)
             {
+                var phoneNumber = phoneNumberUtil.Parse(incomingCall.PhoneNumber, "NL");
                 phone = _drameriaAction + "0" + phoneNumber.NationalNumber;
             }
             else if (_drameriaNumberFormat == 0)
@@ -65,6 +65,7 @@ namespace CTI.Plugins.Drameria
                 proc.StartInfo.CreateNoWindow = true;
 
                 proc.Start();
+                proc.Dispose();
             }
             catch (Exception ex)
             {

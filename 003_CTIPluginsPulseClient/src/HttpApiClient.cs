@@ -61,6 +61,7 @@ namespace CTI.Plugins.PulseClient
             }
             catch (WebException e)
             {
+                e.Response?.Close();
                 // A 401 is detected by searching the exception message text, not the status code.
                 if (e.Message.Contains("401"))
                 {
@@ -70,8 +71,8 @@ namespace CTI.Plugins.PulseClient
                 logger.Error("Requesting configuration failed", e);
                 throw new PulseClientConfigurationFailedException("An unknown error occurred while authenticating", e);
             }
-            // The value stored here becomes the list id in the GetGroups URL. If it is empty, that
-            // path contains "/lists//entries".
+            // The value stored here becomes the list id in the GetGroups URL. If it is empty,
+            // GetGroups returns the fixed groups alone.
             dynamicCidList = pulseUser.data.dynamic_cid_list;
             return pulseUser;
         }
@@ -86,6 +87,11 @@ namespace CTI.Plugins.PulseClient
             {
                 groups.Add(new PulseGroup("100", string.IsNullOrEmpty(pulseUser.data.caller_id.external.name) ? "" : pulseUser.data.caller_id.external.name, pulseUser.data.caller_id.external.number));
                 groups.Add(GetAccountCalledID(accountid));
+            }
+
+            if (string.IsNullOrEmpty(dynamicCidList))
+            {
+                return groups;
             }
 
             var request = WebRequest.Create(_pulseApiUrl + "/v2/accounts/" + accountid + "/lists/" + dynamicCidList + "/entries") as HttpWebRequest;
@@ -120,6 +126,7 @@ namespace CTI.Plugins.PulseClient
             }
             catch (WebException e)
             {
+                e.Response?.Close();
                 if (e.Message.Contains("401"))
                 {
                     logger.Debug("Requesting configuration failed because the token is not valid or has expired, request new token.");
@@ -157,6 +164,7 @@ namespace CTI.Plugins.PulseClient
             }
             catch (WebException e)
             {
+                e.Response?.Close();
                 if (e.Message.Contains("401"))
                 {
                     logger.Debug("Requesting configuration failed because the token is not valid or has expired, request new token.");
@@ -203,6 +211,7 @@ namespace CTI.Plugins.PulseClient
             }
             catch (WebException e)
             {
+                e.Response?.Close();
                 if (e.Message.Contains("401"))
                 {
                     logger.Debug("Token refresh failed because of invalid credentials, this shoud not have happend");

@@ -53,22 +53,22 @@ namespace CTI.Plugins.PulseClient
                     streamWriter.Write(j);
                 }
 
-                // This response is not disposed on the success path, unlike the responses in
-                // HttpApiClient.
-                var httpResponse = (HttpWebResponse)request.GetResponse();
-
-                if (httpResponse.StatusCode != HttpStatusCode.Created)
+                using (var httpResponse = (HttpWebResponse)request.GetResponse())
                 {
-                    throw new PulseClientConfigurationFailedException($"Expected status code 201 (Created), got {httpResponse.StatusCode}");
-                }
+                    if (httpResponse.StatusCode != HttpStatusCode.Created)
+                    {
+                        throw new PulseClientConfigurationFailedException($"Expected status code 201 (Created), got {httpResponse.StatusCode}");
+                    }
 
-                using (var streamReader = new System.IO.StreamReader(httpResponse.GetResponseStream()))
-                {
-                    return JsonConvert.DeserializeObject<PulseClientToken>(streamReader.ReadToEnd());
+                    using (var streamReader = new System.IO.StreamReader(httpResponse.GetResponseStream()))
+                    {
+                        return JsonConvert.DeserializeObject<PulseClientToken>(streamReader.ReadToEnd());
+                    }
                 }
             }
             catch (WebException e)
             {
+                e.Response?.Close();
                 // WebException messages carry the status code, so "401" in the text is taken to
                 // mean rejected credentials.
                 if (e.Message.Contains("401"))

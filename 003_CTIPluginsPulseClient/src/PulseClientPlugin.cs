@@ -25,6 +25,7 @@ namespace CTI.Plugins.PulseClient
         private readonly string _pulseWebSocketUrl;
         private readonly CancellationTokenSource _cancellationTokenSource = new CancellationTokenSource();
         private BlackholeIncomingCallDispatcher _dispatcher;
+        private System.Timers.Timer _timer;
         
         /// <summary>
         /// Initialize a new plugin instance
@@ -51,12 +52,11 @@ namespace CTI.Plugins.PulseClient
             GlobalVar.pulseApiUrl = _pulseApiUrl;
 
             // refreshtoken every 10 min
-            System.Timers.Timer aTimer = new System.Timers.Timer();
-            aTimer.Elapsed += new ElapsedEventHandler(OnTimedEvent);
-            // 600000 ms is 10 minutes. The timer is only held in a local variable, and AutoReset
-            // keeps it repeating.
-            aTimer.Interval = 600000;
-            aTimer.Enabled = true;
+            _timer = new System.Timers.Timer();
+            _timer.Elapsed += new ElapsedEventHandler(OnTimedEvent);
+            // 600000 ms is 10 minutes. AutoReset keeps it repeating until Shutdown disposes it.
+            _timer.Interval = 600000;
+            _timer.Enabled = true;
 
             // Forceer reinitialize als netwerk terugkomt
             System.Net.NetworkInformation.NetworkChange.NetworkAvailabilityChanged += new System.Net.NetworkInformation.NetworkAvailabilityChangedEventHandler((sender, args) =>
@@ -107,6 +107,7 @@ namespace CTI.Plugins.PulseClient
         /// </summary>
         public override void Shutdown()
         {
+            _timer?.Dispose();
             if (_dispatcher != null)
             {
                 _dispatcher.Dispose();

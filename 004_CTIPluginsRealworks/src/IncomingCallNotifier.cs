@@ -37,7 +37,15 @@ namespace CTI.Plugins.Realworks
         {
             _lastIncomingCall = incomingCall;
             var phoneUtil = PhoneNumberUtil.GetInstance();
-            var phoneNumber = phoneUtil.Parse(_lastIncomingCall.PhoneNumber, "NL");
+            PhoneNumber phoneNumber = null;
+            try
+            {
+                phoneNumber = phoneUtil.Parse(_lastIncomingCall.PhoneNumber, "NL");
+            }
+            catch (NumberParseException)
+            {
+                // A withheld or empty number is signalled as received.
+            }
             long incomingCallId;
 
             long.TryParse(BitConverter.ToInt64(_lastIncomingCall.Id.ToByteArray(), 0).ToString().Substring(1, 9), out incomingCallId);

@@ -53,6 +53,7 @@ namespace CTI.Plugins.ToastNotification
                 proxyProcess.StandardInput.Close();
 
                 var result = proxyProcess.StandardOutput.ReadToEnd();
+                proxyProcess.Dispose();
                 _logger.Info($"Notification for call {incomingCall.Id} cleared with output: {result.Trim()}");
                 switch (result)
                 {

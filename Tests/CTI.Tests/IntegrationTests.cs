@@ -50,14 +50,17 @@ namespace CTI.Tests
             var log = Path.Combine(_folder, "drameria.log");
             Environment.SetEnvironmentVariable("DRAMERIA_STANDIN_LOG", log);
 
-            foreach (var (action, format) in new[] { (0, 0), (1, 1) })
+            // A withheld number needs no parsing when it is passed on as received.
+            var calls = new[] { (0, 0, _call), (1, 1, _call), (0, 0, new IncomingCall { Id = Guid.NewGuid(), PhoneNumber = "anonymous" }) };
+            for (var i = 0; i < calls.Length; i++)
             {
+                var (action, format, call) = calls[i];
                 var store = new DictionaryStore { ["DrameriaClientGuiLocation"] = client, ["DrameriaAction"] = action, ["DrameriaNumberFormat"] = format };
-                new DrameriaPlugin(store).GetIncomingCallNotifiers().Single().NotifyOfIncomingCall(_call);
-                Assert.True(StandInFixture.WaitFor(() => File.Exists(log) && File.ReadAllLines(log).Length == format + 1));
+                new DrameriaPlugin(store).GetIncomingCallNotifiers().Single().NotifyOfIncomingCall(call);
+                Assert.True(StandInFixture.WaitFor(() => File.Exists(log) && File.ReadAllLines(log).Length == i + 1));
             }
 
-            Assert.Equal(new[] { "nottel:+31201234567", "pertel:0201234567" }, File.ReadAllLines(log));
+            Assert.Equal(new[] { "nottel:+31201234567", "pertel:0201234567", "nottel:anonymous" }, File.ReadAllLines(log));
         }
 
         [Fact]
@@ -74,6 +77,8 @@ namespace CTI.Tests
             new RealworksPlugin(store).GetIncomingCallNotifiers().Single().NotifyOfIncomingCall(_call);
             Assert.True(_standIn.Received("owner 1234 server 5678: call"));
             Assert.True(_standIn.Received("from 0031201234567 to 201"));
+            new RealworksPlugin(store).GetIncomingCallNotifiers().Single().NotifyOfIncomingCall(new IncomingCall { Id = Guid.NewGuid(), PhoneNumber = "anonymous" });
+            Assert.True(_standIn.Received("from anonymous to 201"));
 
             store["RealworksAuthkey"] = "wrong";
             new RealworksPlugin(store).GetIncomingCallNotifiers().Single().NotifyOfIncomingCall(_call);

@@ -1,4 +1,6 @@
 using System;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using CTI.Core;
@@ -6,6 +8,7 @@ using CTI.Plugins.PulseClient;
 using CTI.Plugins.PulseClient.Configuration;
 using CTI.Plugins.PulseClient.IncomingCalls;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace CTI.Tests
@@ -20,11 +23,12 @@ namespace CTI.Tests
             _standIn = standIn;
         }
 
-        private PulseClientConfiguration SignIn()
+        private PulseClientConfiguration SignIn(string apiUrl = null)
         {
-            GlobalVar.pulseClientToken = new HttpApiClientInit(_standIn.ApiUrl, StandInFixture.Credentials).RequestPulseToken();
-            GlobalVar.pulseApiUrl = _standIn.ApiUrl;
-            return new HttpApiClient(_standIn.ApiUrl, GlobalVar.pulseClientToken.auth_token).GetClientConfiguration();
+            apiUrl = apiUrl ?? _standIn.ApiUrl;
+            GlobalVar.pulseClientToken = new HttpApiClientInit(apiUrl, StandInFixture.Credentials).RequestPulseToken();
+            GlobalVar.pulseApiUrl = apiUrl;
+            return new HttpApiClient(apiUrl, GlobalVar.pulseClientToken.auth_token).GetClientConfiguration();
         }
 
         [Fact]
@@ -59,6 +63,18 @@ namespace CTI.Tests
             Assert.Equal("201", configuration.PulseUser.data.presence_id);
             Assert.Equal(new[] { "100 Jan de Vries +31201234501", "101 Demo BV +31201234500", "200 Verkoop +31201234502", "300 Support +31201234503" },
                 configuration.Groups.Select(g => $"{g.Id} {g.Name} {g.Number}"));
+
+            // A user without a caller-ID list gets the fixed groups alone.
+            var data = JObject.Parse(File.ReadAllText(Path.Combine(StandInFixture.Folder, "data.json")));
+            ((JObject)data["user"]).Remove("dynamic_cid_list");
+            var file = Path.GetTempFileName();
+            File.WriteAllText(file, data.ToString());
+            var port = StandInFixture.FreePort();
+            using (new PbxStandIn.StandIn(port, StandInFixture.FreePort(), file))
+            {
+                Assert.Equal(new[] { "100", "101" }, SignIn("http://127.0.0.1:" + port).Groups.Select(g => g.Id));
+            }
+            File.Delete(file);
         }
 
         [Fact]
@@ -88,6 +104,7 @@ namespace CTI.Tests
             try
             {
                 client.Start();
+                var started = Stopwatch.StartNew();
                 Assert.True(_standIn.Received("subscribe call.CHANNEL_DESTROY.*"));
                 var callId = Guid.NewGuid();
 
@@ -106,6 +123,23 @@ namespace CTI.Tests
                 Assert.True(StandInFixture.WaitFor(() => _standIn.StandIn.Received.Count(r => r.StartsWith("subscribe call.CHANNEL_DESTROY")) == 2));
                 _standIn.Get("/ring?number=0201234567&extension=201");
                 Assert.True(StandInFixture.WaitFor(() => recorder.Notifier.Calls.Count == 2));
+
+                // Every reconnect starts the count of tries anew, so a sixth drop is reconnected too.
+                // The last drop spans the ping at 30 s after Start; pinging goes on after it.
+                for (var drops = 2; drops <= 6; drops++)
+                {
+                    if (drops == 6)
+                        System.Threading.Thread.Sleep(Math.Max(0, 27000 - (int)started.ElapsedMilliseconds));
+                    _standIn.Get("/drop");
+                    Assert.True(StandInFixture.WaitFor(() => _standIn.StandIn.Received.Count(r => r.StartsWith("subscribe call.CHANNEL_DESTROY")) == drops + 1));
+                }
+                _standIn.Get("/ring?number=0201234567&extension=201");
+                Assert.True(StandInFixture.WaitFor(() => recorder.Notifier.Calls.Count == 3));
+                Assert.True(System.Threading.SpinWait.SpinUntil(() =>
+                {
+                    var received = _standIn.StandIn.Received.ToArray();
+                    return received.Skip(Array.FindLastIndex(received, r => r.StartsWith("subscribe call.CHANNEL_DESTROY"))).Contains("ping");
+                }, 40000));
             }
             finally
             {

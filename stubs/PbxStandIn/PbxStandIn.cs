@@ -36,7 +36,7 @@ namespace PbxStandIn
             _http.Start();
             new Thread(Listen) { IsBackground = true }.Start();
             _events = new WebSocketServer(IPAddress.Loopback, eventPort, false);
-            _events.AddWebSocketService<EventSocket>("/", socket => socket.StandIn = this);
+            _events.AddWebSocketService<EventSocket>("/", socket => { socket.StandIn = this; socket.EmitOnPing = true; });
             _events.Log.Level = LogLevel.Fatal;
             _events.Start();
         }
@@ -174,7 +174,9 @@ namespace PbxStandIn
                         reply = new { data = user, status = "success" };
                         return 200;
                     case "lists/6":
-                        reply = new { data = path[4] == (string)user["dynamic_cid_list"] ? _data["list_entries"] : new JArray(), status = "success" };
+                        if (path[4] != (string)user["dynamic_cid_list"])
+                            return 404;
+                        reply = new { data = _data["list_entries"], status = "success" };
                         return 200;
                     case "users/7":
                         var cid = request.QueryString["cid-number"] == null ? user["caller_id"]["external"]
@@ -248,6 +250,11 @@ namespace PbxStandIn
 
             protected override void OnMessage(MessageEventArgs e)
             {
+                if (e.IsPing)
+                {
+                    StandIn.Log("ping");
+                    return;
+                }
                 var message = JObject.Parse(e.Data);
                 if ((string)message["action"] != "subscribe" || !StandIn._tokens.ContainsKey((string)message["auth_token"] ?? ""))
                 {

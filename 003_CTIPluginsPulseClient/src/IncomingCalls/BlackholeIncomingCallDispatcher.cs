@@ -18,8 +18,8 @@ namespace CTI.Plugins.PulseClient.IncomingCalls
     {
         private WebSocket _ws;
         /// <summary>
-        /// Counts reconnect attempts made by HandleClose; it is never reset here, so five drops in
-        /// total end the dispatcher.
+        /// Counts reconnect attempts made by HandleClose since the socket last opened, so five
+        /// failed attempts in a row end the dispatcher.
         /// </summary>
         private int retry;
         private readonly CancellationTokenSource _cts = new CancellationTokenSource();
@@ -38,6 +38,7 @@ namespace CTI.Plugins.PulseClient.IncomingCalls
         {
             try
             {
+                _cts.Cancel();
                 // A normal close, so HandleClose does not reconnect a disposed dispatcher.
                 _ws.Close(CloseStatusCode.Normal);
             }
@@ -53,15 +54,15 @@ namespace CTI.Plugins.PulseClient.IncomingCalls
             _ws.OnMessage += HandleMessage;
             _ws.OnError += HandleError;
             _ws.OnClose += HandleClose;
+            _ws.OnOpen += (sender, e) => retry = 0;
 
             // Ping Pong
             var token = _cts.Token;
             const int Delay = 30000;
             Task.Factory.StartNew(() =>
             {
-                // The loop stops once the socket is not alive, so after a drop and reconnect no
-                // pinging resumes until Start runs again.
-                while (!token.IsCancellationRequested && _ws.IsAlive)
+                // The loop runs until Dispose, so pinging goes on over a drop and reconnect.
+                while (!token.IsCancellationRequested)
                 {
                     Thread.Sleep(Delay);
                     try
@@ -142,7 +143,7 @@ namespace CTI.Plugins.PulseClient.IncomingCalls
             {
                 retry++;
                 // Blocks the close callback for 5 s before reconnecting; a failed Connect raises
-                // another close and counts again.
+                // another close and counts again, a successful one resets the count.
                 System.Threading.Thread.Sleep(5000);
                 _ws.Connect();
             } 
