@@ -105,6 +105,7 @@ namespace CTI.Tests
             {
                 client.Start();
                 var started = Stopwatch.StartNew();
+                bool IsResubscription(string line) => line.StartsWith("subscribe call.CHANNEL_DESTROY");
                 Assert.True(_standIn.Received("subscribe call.CHANNEL_DESTROY.*"));
                 var callId = Guid.NewGuid();
 
@@ -120,7 +121,7 @@ namespace CTI.Tests
 
                 // An unexpected close is followed by a reconnect with the subscriptions.
                 _standIn.Get("/drop");
-                Assert.True(StandInFixture.WaitFor(() => _standIn.StandIn.Received.Count(r => r.StartsWith("subscribe call.CHANNEL_DESTROY")) == 2));
+                Assert.True(StandInFixture.WaitFor(() => _standIn.StandIn.Received.Count(IsResubscription) == 2));
                 _standIn.Get("/ring?number=0201234567&extension=201");
                 Assert.True(StandInFixture.WaitFor(() => recorder.Notifier.Calls.Count == 2));
 
@@ -131,14 +132,14 @@ namespace CTI.Tests
                     if (drops == 6)
                         System.Threading.Thread.Sleep(Math.Max(0, 27000 - (int)started.ElapsedMilliseconds));
                     _standIn.Get("/drop");
-                    Assert.True(StandInFixture.WaitFor(() => _standIn.StandIn.Received.Count(r => r.StartsWith("subscribe call.CHANNEL_DESTROY")) == drops + 1));
+                    Assert.True(StandInFixture.WaitFor(() => _standIn.StandIn.Received.Count(IsResubscription) == drops + 1));
                 }
                 _standIn.Get("/ring?number=0201234567&extension=201");
                 Assert.True(StandInFixture.WaitFor(() => recorder.Notifier.Calls.Count == 3));
                 Assert.True(System.Threading.SpinWait.SpinUntil(() =>
                 {
                     var received = _standIn.StandIn.Received.ToArray();
-                    return received.Skip(Array.FindLastIndex(received, r => r.StartsWith("subscribe call.CHANNEL_DESTROY"))).Contains("ping");
+                    return received.Skip(Array.FindLastIndex(received, IsResubscription)).Contains("ping");
                 }, 40000));
             }
             finally
