@@ -5,7 +5,7 @@
 # taken as they are.
 # Usage: bash stubs/settings.sh PulseApiUrl=http://127.0.0.1:8080 PulseCredentials=...
 set -eu
-exe=$(realpath "$(dirname "$0")/../006_PulseApp/bin/Debug/net48/PulseApp.exe")
+exe=$(realpath "$(dirname "$0")/../Pulse.App/bin/Debug/net48/PulseApp.exe")
 dir=${XDG_DATA_HOME:-$HOME/.local/share}/PulseApp/PulseApp.exe_Url_$(printf 'file://%s' "$exe" | sha1sum | cut -d' ' -f1)
 mkdir -p "$dir"
 {

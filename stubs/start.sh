@@ -5,7 +5,7 @@
 # very name and DesktopToast/DesktopToast.Proxy.exe in the working folder, each with its run bit.
 set -eu
 here=$(cd "$(dirname "$0")" && pwd)
-app=$here/../006_PulseApp/bin/Debug/net48
+app=$here/../Pulse.App/bin/Debug/net48
 mkdir -p "$app/DesktopToast"
 for target in "$app/DesktopToast/" "$app/DesktopToast\\DesktopToast.Proxy.exe"; do
   install -m 755 "$here/DesktopToastProxy/bin/Debug/net48/DesktopToast.Proxy.exe" "$target"
