@@ -29,8 +29,8 @@ namespace CTI.Plugins.PulseClient
             // panel after the loop. They therefore always come last, after the other groups. If
             // either group is absent, its button is still added with no text and no tag.
             var toolTip1 = new MetroToolTip();
-            var bronzen = new MetroButton();
-            var goud = new MetroButton();
+            var userButton = new MetroButton();
+            var accountButton = new MetroButton();
             
             // add buttons for each group
             foreach (PulseGroup g in GlobalVar.pulseClientConfiguration.Groups.OrderBy(o => o.Id).ToList())
@@ -39,39 +39,39 @@ namespace CTI.Plugins.PulseClient
                 // Both are built in HttpApiClient.GetGroups.
                 if(g.Id == "100")
                 {
-                    bronzen.Size = new System.Drawing.Size(125, 25);
-                    bronzen.Name = "btn" + g.Id;
-                    bronzen.Tag = g.Number;
+                    userButton.Size = new System.Drawing.Size(125, 25);
+                    userButton.Name = "btn" + g.Id;
+                    userButton.Tag = g.Number;
                     if (string.IsNullOrEmpty(g.Name))
                     {
-                        bronzen.Text = g.Number;
+                        userButton.Text = g.Number;
                     }
                     else
                     {
-                        bronzen.Text = g.Name;
+                        userButton.Text = g.Name;
                     }
-                    bronzen.Click += new EventHandler(this.Button_click);
+                    userButton.Click += new EventHandler(this.Button_click);
                     // DialogResult OK closes a modal dialog right after Click runs, so the chosen
                     // name and number are set before ShowDialog returns.
-                    bronzen.DialogResult = DialogResult.OK;
-                    toolTip1.SetToolTip(bronzen, g.Number);
+                    userButton.DialogResult = DialogResult.OK;
+                    toolTip1.SetToolTip(userButton, g.Number);
                 }
                 else if(g.Id == "101")
                 {
-                    goud.Size = new System.Drawing.Size(125, 25);
-                    goud.Name = "btn" + g.Id;
-                    goud.Tag = g.Number;
+                    accountButton.Size = new System.Drawing.Size(125, 25);
+                    accountButton.Name = "btn" + g.Id;
+                    accountButton.Tag = g.Number;
                     if (string.IsNullOrEmpty(g.Name))
                     {
-                        goud.Text = g.Number;
+                        accountButton.Text = g.Number;
                     }
                     else
                     {
-                        goud.Text = g.Name;
+                        accountButton.Text = g.Name;
                     }
-                    goud.Click += new EventHandler(this.Button_click);
-                    goud.DialogResult = DialogResult.OK;
-                    toolTip1.SetToolTip(goud, g.Number);
+                    accountButton.Click += new EventHandler(this.Button_click);
+                    accountButton.DialogResult = DialogResult.OK;
+                    toolTip1.SetToolTip(accountButton, g.Number);
                 }
                 else
                 {
@@ -95,24 +95,24 @@ namespace CTI.Plugins.PulseClient
 
             }
 
-            flowLayoutPanelNumbers.Controls.Add(bronzen);
-            flowLayoutPanelNumbers.Controls.Add(goud);
+            flowLayoutPanelNumbers.Controls.Add(userButton);
+            flowLayoutPanelNumbers.Controls.Add(accountButton);
 
             flowLayoutPanelNumbers.Refresh();
         }
         
         private void Button_click(object sender, EventArgs args)
         {
-            // c.Tag holds the number. It is null on a placeholder button whose group was never
+            // button.Tag holds the number. It is null on a placeholder button whose group was never
             // configured, and then ToString throws.
-            Control c = sender as MetroButton;
-            string v = c.Text;
-            string k = c.Tag.ToString();
+            Control button = sender as MetroButton;
+            string name = button.Text;
+            string number = button.Tag.ToString();
 
-            Logger.Debug("Clicked " + v + " " + k);
+            Logger.Debug("Clicked " + name + " " + number);
 
-            cid_name = v;
-            cid_number = k;
+            cid_name = name;
+            cid_number = number;
         }
 
         /// <summary>
