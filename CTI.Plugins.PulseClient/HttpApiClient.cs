@@ -86,7 +86,7 @@ namespace CTI.Plugins.PulseClient
             if (!string.IsNullOrEmpty(pulseUser.data.caller_id.external.number))
             {
                 groups.Add(new PulseGroup("100", string.IsNullOrEmpty(pulseUser.data.caller_id.external.name) ? "" : pulseUser.data.caller_id.external.name, pulseUser.data.caller_id.external.number));
-                groups.Add(GetAccountCalledID(accountid));
+                groups.Add(GetAccountCallerID(accountid));
             }
 
             if (string.IsNullOrEmpty(dynamicCidList))
@@ -138,7 +138,7 @@ namespace CTI.Plugins.PulseClient
 
         }
 
-        private PulseGroup GetAccountCalledID(string accountid)
+        private PulseGroup GetAccountCallerID(string accountid)
         {
             var request = WebRequest.Create(_pulseApiUrl + "/v2/accounts/" + accountid) as HttpWebRequest;
 
@@ -146,7 +146,7 @@ namespace CTI.Plugins.PulseClient
             request.Accept = "application/json";
             request.Headers.Add("X-Auth-Token", _pulseAuthToken);
 
-            PulseAccount.Rootobject call_obj;
+            PulseAccount.Rootobject account;
             try
             {
                 using (var httpResponse = request.GetResponse() as HttpWebResponse)
@@ -158,7 +158,7 @@ namespace CTI.Plugins.PulseClient
 
                     using (var streamReader = new System.IO.StreamReader(httpResponse.GetResponseStream()))
                     {
-                        call_obj = JsonConvert.DeserializeObject<PulseAccount.Rootobject>(streamReader.ReadToEnd());
+                        account = JsonConvert.DeserializeObject<PulseAccount.Rootobject>(streamReader.ReadToEnd());
                     }
                 }
             }
@@ -175,7 +175,7 @@ namespace CTI.Plugins.PulseClient
             }
             // A missing name becomes "". The number may still be null, and then the form shows the
             // name, or nothing.
-            return new PulseGroup("101", string.IsNullOrEmpty(call_obj.data.caller_id.external.name) ? "" : call_obj.data.caller_id.external.name, call_obj.data.caller_id.external.number);
+            return new PulseGroup("101", string.IsNullOrEmpty(account.data.caller_id.external.name) ? "" : account.data.caller_id.external.name, account.data.caller_id.external.number);
 
         }
 
@@ -260,8 +260,6 @@ namespace CTI.Plugins.PulseClient
                 // The timeout is 30000 ms, which is separate from the 30 s timeout query parameter
                 // passed to the call.
                 request.Timeout = 30000;
-
-                new OutgoingCalls.QuickDial();
 
                 try
                 {

@@ -25,8 +25,7 @@ namespace CTI.Plugins.PulseClient
                 // throws. A null hash throws too. Both cases are reported as
                 // InvalidCredentialsException. Anything after a second '@' is dropped.
                 string[] hashArray = pulseCredentialHash.Split('@');
-                var pulseCredentials = new PulseClientCredentials(hashArray[0], hashArray[1]);
-                _pulseCredentials = pulseCredentials;
+                _pulseCredentials = new PulseClientCredentials(hashArray[0], hashArray[1]);
             }
             catch (Exception e)
             {
@@ -49,8 +48,7 @@ namespace CTI.Plugins.PulseClient
             {
                 using (var streamWriter = new System.IO.StreamWriter(request.GetRequestStream()))
                 {
-                    string j = JsonConvert.SerializeObject(_pulseCredentials);
-                    streamWriter.Write(j);
+                    streamWriter.Write(JsonConvert.SerializeObject(_pulseCredentials));
                 }
 
                 using (var httpResponse = (HttpWebResponse)request.GetResponse())

@@ -87,10 +87,10 @@ namespace CTI.Plugins.PulseClient
         {
             // Builds a new client from GlobalVar each time and keeps the refreshed token there, so
             // the next tick and the event socket use it.
-            var _apiClient = new HttpApiClient(GlobalVar.pulseApiUrl, GlobalVar.pulseClientToken.auth_token);
+            var apiClient = new HttpApiClient(GlobalVar.pulseApiUrl, GlobalVar.pulseClientToken.auth_token);
             try
             {
-                GlobalVar.pulseClientToken = _apiClient.RefreshPulseToken();
+                GlobalVar.pulseClientToken = apiClient.RefreshPulseToken();
             }
             catch (InvalidCredentialsException e2)
             {
