@@ -50,7 +50,6 @@ namespace CTI.Plugins.Realworks
 
             long.TryParse(BitConverter.ToInt64(_lastIncomingCall.Id.ToByteArray(), 0).ToString().Substring(1, 9), out incomingCallId);
             var callerNumber = _lastIncomingCall.PhoneNumber.Replace("+", "00");
-            var internalNumber = _internalNumber;
             var numberFormat = 2;
             var requireConfirmation = false;
             var timestamp = (long)((DateTime.Now.ToUniversalTime() - new DateTime(1970, 1, 1)).TotalMilliseconds + .5);
@@ -58,7 +57,7 @@ namespace CTI.Plugins.Realworks
             _logger.Info($"Received incoming call {incomingCallId} from {callerNumber}");
             try
             {
-                var uriString = $"{_realworksUrl}/{_ownerId}/{_serverId}/{_authKey}/{incomingCallId}/{callerNumber}/{internalNumber}/{numberFormat}/{requireConfirmation}/{timestamp}/";
+                var uriString = $"{_realworksUrl}/{_ownerId}/{_serverId}/{_authKey}/{incomingCallId}/{callerNumber}/{_internalNumber}/{numberFormat}/{requireConfirmation}/{timestamp}/";
                 var webRequest = WebRequest.Create(uriString) as HttpWebRequest;
                 webRequest.Method = "GET";
                 var loggedUri = webRequest.RequestUri.ToString();

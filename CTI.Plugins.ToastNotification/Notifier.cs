@@ -26,7 +26,7 @@ namespace CTI.Plugins.ToastNotification
                 var entryAssembly = Assembly.GetEntryAssembly();
                 var aumId = entryAssembly.FullName.Split(',')[0];
 
-                var xml = JsonConvert.SerializeObject(new
+                var request = JsonConvert.SerializeObject(new
                 {
                     toastXml = ComposeInteractiveToast(incomingCall),
                     appName = aumId + ".lnk",
@@ -49,7 +49,7 @@ namespace CTI.Plugins.ToastNotification
 
                 _logger.Info($"Sending request to show notification for call {incomingCall.Id}");
                 proxyProcess.Start();
-                proxyProcess.StandardInput.Write(xml);
+                proxyProcess.StandardInput.Write(request);
                 proxyProcess.StandardInput.Close();
 
                 var result = proxyProcess.StandardOutput.ReadToEnd();
