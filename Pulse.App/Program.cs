@@ -32,7 +32,7 @@ namespace Pulse.App
 
             var singleInstanceMutex = new Mutex(true, typeof(Program).Assembly.GetName().Name, out bool createdNew);
 
-            if (createdNew == false)
+            if (!createdNew)
             {
                 if (args.Length >= 2 && args[0] == "/dial")
                 {
@@ -68,7 +68,7 @@ namespace Pulse.App
             }
             try
             {
-                if (Settings.Default.UpgradeRequired == true)
+                if (Settings.Default.UpgradeRequired)
                 {
                     Logger.Info("Upgrade required. Upgrading config files...");
                     Settings.Default.Upgrade();
@@ -90,13 +90,13 @@ namespace Pulse.App
                 // It's important that we set the Response (can also be null if desired).
                 arguments.Response = "I've got: " + arguments.Request;
                 // The part after "dial:" or "config:" is the argument a second instance was given.
-                string[] array = (arguments.Request ?? string.Empty).Split(new[] { ':' }, 2);
-                if (array.Length >= 2)
+                string[] parts = (arguments.Request ?? string.Empty).Split(new[] { ':' }, 2);
+                if (parts.Length >= 2)
                 {
-                    if (array[0] == "dial")
-                        DialPhoneNumber(array[1]);
-                    else if (array[0] == "config")
-                        ConfigureAuth(array[1]);
+                    if (parts[0] == "dial")
+                        DialPhoneNumber(parts[1]);
+                    else if (parts[0] == "config")
+                        ConfigureAuth(parts[1]);
                 }
                 arguments.Handled = true;
             };
@@ -107,7 +107,7 @@ namespace Pulse.App
             Application.VisualStyleState = System.Windows.Forms.VisualStyles.VisualStyleState.ClientAndNonClientAreasEnabled;
 
             Application.EnableVisualStyles();
-            Application.Run(new CTI.App.MainForm(new SettingsConfigurationStore(Properties.Settings.Default), Properties.Resources.icon));
+            Application.Run(new CTI.App.MainForm(new SettingsConfigurationStore(Settings.Default), Properties.Resources.icon));
 
             GC.KeepAlive(singleInstanceMutex);
         }
