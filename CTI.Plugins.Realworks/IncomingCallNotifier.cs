@@ -4,7 +4,6 @@ using System;
 using System.IO;
 using System.Net;
 using log4net;
-using PhoneNumbers;
 
 namespace CTI.Plugins.Realworks
 {
@@ -36,16 +35,6 @@ namespace CTI.Plugins.Realworks
         public void NotifyOfIncomingCall(IncomingCall incomingCall)
         {
             _lastIncomingCall = incomingCall;
-            var phoneUtil = PhoneNumberUtil.GetInstance();
-            PhoneNumber phoneNumber = null;
-            try
-            {
-                phoneNumber = phoneUtil.Parse(_lastIncomingCall.PhoneNumber, "NL");
-            }
-            catch (NumberParseException)
-            {
-                // A withheld or empty number is signalled as received.
-            }
             long incomingCallId;
 
             long.TryParse(BitConverter.ToInt64(_lastIncomingCall.Id.ToByteArray(), 0).ToString().Substring(1, 9), out incomingCallId);
